@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class LanguageInformation
+{
+	public int id;
+	public string identifier;
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class PageInformation
+{
+	public int id;
+	public string sceneName;
+}

@@ -8,6 +8,7 @@ using Object = UnityEngine.Object;
 public static class Program
 {
 	public static bool testPage;
+	static readonly string[] pages = { "MainMenu", "Page1", "Page2", "Page3" };
 
 	// Run with a scene's name to play that page directly, with DataManager's testPage on.
 	public static void Main (string[] args)
@@ -29,7 +30,7 @@ public static class Program
 	{
 		Host.scenes.Clear ();
 		Host.scenes.Add (("Intro", Intro));
-		foreach (string scene in new[] { "MainMenu", "Page1", "Page2", "Page3" }) {
+		foreach (string scene in pages) {
 			Host.scenes.Add ((scene, () => Page (scene)));
 		}
 	}
@@ -88,7 +89,6 @@ public static class Program
 		DataManager dataManager = data.AddComponent<DataManager> ();
 		dataManager.testPage = testPage;
 		dataManager.languages = new[] { "french", "english", "german" }.Select ((identifier, id) => new LanguageInformation { id = id, identifier = identifier }).ToArray ();
-		string[] pages = { "MainMenu", "Page1", "Page2", "Page3" };
 		dataManager.books = new[] { new BookInformation { id = 0, pages = pages.Select ((sceneName, id) => new PageInformation { id = id, sceneName = sceneName }).ToArray () } };
 		dataManager.splashScreenPrefab = Host.Prefab ("LoadingScreen");
 		dataManager.splashScreenPrefab.AddComponent<LoadingScreen> ();

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using ES2Types;
 
 public class HudManager : MonoBehaviour {
 	private DataManager dataManager = null;

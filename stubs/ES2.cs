@@ -1,9 +1,10 @@
 // Stand-in for Easy Save 2 (ES2): a small working replacement that really saves. A path is
 // "file?tag=name"; a file holds its tags as a JSON object of texts.
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text.Json;
-using ES2Types;
 
 public class ES2
 {
@@ -12,14 +13,14 @@ public class ES2
 	public static void Save<T> (T value, string path)
 	{
 		Dictionary<string, string> tags = Tags (path);
-		tags [Tag (path)] = ES2Type.Write (value);
+		tags [Tag (path)] = Convert.ToString (value, CultureInfo.InvariantCulture);
 		Directory.CreateDirectory (Path.GetDirectoryName (FileOf (path)));
 		File.WriteAllText (FileOf (path), JsonSerializer.Serialize (tags));
 	}
 
 	public static bool Exists (string path) => Tags (path).ContainsKey (Tag (path));
 
-	public static T Load<T> (string path) => ES2Type.Read<T> (Tags (path) [Tag (path)]);
+	public static T Load<T> (string path) => (T)Convert.ChangeType (Tags (path) [Tag (path)], typeof(T), CultureInfo.InvariantCulture);
 
 	static string FileOf (string path) => path.Remove (path.IndexOf ("?tag="));
 
@@ -36,16 +37,3 @@ public class ES2Settings
 	public ES2.SaveLocation saveLocation;
 }
 
-namespace ES2Types
-{
-	using System;
-	using System.Globalization;
-
-	// How a value is written as text and read back.
-	public static class ES2Type
-	{
-		public static string Write (object value) => Convert.ToString (value, CultureInfo.InvariantCulture);
-
-		public static T Read<T> (string text) => (T)Convert.ChangeType (text, typeof(T), CultureInfo.InvariantCulture);
-	}
-}

@@ -255,7 +255,7 @@ public class HudManager : MonoBehaviour {
 			}
 		}
 		// The direction is stored before the splash starts loading the page scene.
-		dataManager.setCurrentForwardMode((factor > 0)?true:false);
+		dataManager.setCurrentForwardMode(factor > 0);
 		loadingScreen.StartSplash(dataManager.CurrentBook.pages[newPageId].sceneName);
 	}
 }

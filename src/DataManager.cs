@@ -168,7 +168,7 @@ public class DataManager : MonoBehaviour
 
 	private void initParameters ()
 	{
-		//EasyIO configure
+		//Easy Save 2 configure
 		es2Settings = new ES2Settings ();
 		es2Settings.encrypt = false;
 		es2Settings.pcDataPath = Application.persistentDataPath;
